@@ -291,8 +291,8 @@ namespace Billy_The_Kidney_Bean
 
             // Calculate tile position based on the side we are walking towards.
             float posX = Position.X + localBounds.Width / 2 * (int)direction;
-            int tileX = (int)Math.Floor(posX / Level.Tile.Width) - (int)direction;
-            int tileY = (int)Math.Floor(Position.Y / Level.Tile.Height);
+            int tileX = (int)Math.Floor(posX / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
 
 
             // Waiting lasts MaxWaitTime seconds of game time with no movement, then the direction
@@ -541,10 +541,10 @@ namespace Billy_The_Kidney_Bean
 
                         // Right and Bottom are exclusive, hence ceiling minus one. With 32 px
                         // tiles, a box from 30 to 50 covers tiles 0 and 1.
-                        int leftTile = (int)Math.Floor((float)TestingBounds.Left / Level.Tile.Width);
-                        int rightTile = (int)Math.Ceiling(((float)TestingBounds.Right / Level.Tile.Width)) - 1;
-                        int topTile = (int)Math.Floor((float)TestingBounds.Top / Level.Tile.Height);
-                        int bottomTile = (int)Math.Ceiling(((float)TestingBounds.Bottom / Level.Tile.Height)) - 1;
+                        int leftTile = (int)Math.Floor((float)TestingBounds.Left / Tile.Width);
+                        int rightTile = (int)Math.Ceiling(((float)TestingBounds.Right / Tile.Width)) - 1;
+                        int topTile = (int)Math.Floor((float)TestingBounds.Top / Tile.Height);
+                        int bottomTile = (int)Math.Ceiling(((float)TestingBounds.Bottom / Tile.Height)) - 1;
 
                         // Check each tile position for collision.
                         for (int y = topTile; y <= bottomTile; ++y)

@@ -100,12 +100,12 @@ namespace Billy_The_Kidney_Bean
         public override void LoadContent()
         {
             ContentManager content = ScreenManager.Game.Content;
-            BGTexture = content.Load<Texture2D>("screens/BillyScene01");
+            BGTexture = content.Load<Texture2D>("Screens/BillyScene01");
             gradientTexture = content.Load<Texture2D>("gradient");
             AOKTexture = content.Load<Texture2D>("AOKBNOWAY");
             xPurchaseTexture = content.Load<Texture2D>("XPurchase");
             bBackTexture = content.Load<Texture2D>("BEXIT");
-            FrameTexture = content.Load<Texture2D>("screens/VideoFrame");
+            FrameTexture = content.Load<Texture2D>("Screens/VideoFrame");
             
             // The name is resolved under Videos/. A missing asset makes ContentManager.Load throw
             // here.
@@ -260,7 +260,7 @@ namespace Billy_The_Kidney_Bean
 
             // Darken down any other screens that were drawn beneath the popup.
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            Font font = ScreenManager.Font;
+            SpriteFont font = ScreenManager.Font;
 
 
             // The screens beneath are darkened to two thirds of the transition alpha.

@@ -294,7 +294,7 @@ namespace Billy_The_Kidney_Bean
             // The cast to byte wraps values outside 0 to 255, so 256 becomes 0.
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, (int)(byte)alpha));
             spriteBatch.End();
         }
         #endregion

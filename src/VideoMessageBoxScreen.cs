@@ -99,10 +99,10 @@ namespace Billy_The_Kidney_Bean
 
             ContentManager content = ScreenManager.Game.Content;
 
-            BGTexture = content.Load<Texture2D>("screens/BillyScene01");
+            BGTexture = content.Load<Texture2D>("Screens/BillyScene01");
             gradientTexture = content.Load<Texture2D>("gradient");
             AOKTexture = content.Load<Texture2D>("AOKBNOWAY");
-            FrameTexture = content.Load<Texture2D>("screens/VideoFrame");
+            FrameTexture = content.Load<Texture2D>("Screens/VideoFrame");
 
             // The same filename is compared against "LatestWMV" in HandleInput.
             video = content.Load<Video>("Videos/" + filename);

@@ -239,7 +239,7 @@ namespace Billy_The_Kidney_Bean
                     }
                     Color drawColor = color;
                     if (flash)
-                        drawColor = new Color(255, 255, 255, (byte)(((pulseFactor / 2.0f) * 150) + 105));
+                        drawColor = new Color(255, 255, 255, (int)(byte)(((pulseFactor / 2.0f) * 150) + 105));
 
                     spriteBatch.Draw(fontTextures[(int)fontStyle], new Vector2(xPos, yPos),
                         new Rectangle(((index * info.CharacterSpacing) % fontTextures[(int)fontStyle].Width) + info.StartOffset,
