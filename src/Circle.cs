@@ -31,7 +31,7 @@ namespace Billy_The_Kidney_Bean
 
         /// <summary>
         /// Determines if a circle intersects a rectangle: the rectangle's point nearest the
-        /// centre must lie strictly inside the circle.
+        /// centre lies inside the circle, which includes a centre inside the rectangle.
         /// </summary>
         public bool Intersects(Rectangle rectangle)
         {
@@ -41,7 +41,7 @@ namespace Billy_The_Kidney_Bean
             Vector2 direction = Center - v;
             float distanceSquared = direction.LengthSquared();
 
-            return ((distanceSquared > 0) && (distanceSquared < Radius * Radius));
+            return distanceSquared < Radius * Radius;
         }
     }
 }
