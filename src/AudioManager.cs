@@ -24,13 +24,10 @@ namespace Billy_The_Kidney_Bean
         #region Initialization
 
         /// <summary>
-        /// Loads the sound banks. Runs once, before the first screen asks for a cue.
+        /// Loads the sound banks, before the first screen asks for a cue.
         /// </summary>
         public static void Initialize()
         {
-            if (audioEngine != null)
-                return;
-
             audioEngine = new AudioEngine("Content/Audio/BTKBAudio.xgs");
             waveBank = new WaveBank(audioEngine, "Content/Audio/BTKBWaves.xwb");
             soundBank = new SoundBank(audioEngine, "Content/Audio/BTKBSounds.xsb");

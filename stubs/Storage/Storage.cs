@@ -69,6 +69,7 @@ namespace Microsoft.Xna.Framework.Storage
         {
             public readonly object Value;
             readonly object state;
+            readonly ManualResetEvent done = new ManualResetEvent(true);
 
             public CompletedResult(object value, object state)
             {
@@ -77,7 +78,7 @@ namespace Microsoft.Xna.Framework.Storage
             }
 
             public object AsyncState { get { return state; } }
-            public WaitHandle AsyncWaitHandle { get { return new ManualResetEvent(true); } }
+            public WaitHandle AsyncWaitHandle { get { return done; } }
             public bool CompletedSynchronously { get { return true; } }
             public bool IsCompleted { get { return true; } }
         }
