@@ -1,5 +1,4 @@
 #region Using Statements
-using System;
 using Microsoft.Xna.Framework;
 #endregion
 

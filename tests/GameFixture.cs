@@ -46,9 +46,12 @@ namespace Billy_The_Kidney_Bean.Tests
             Frames(3);
             ScreensAtStart = Screens.GetScreens().Select(screen => screen.GetType().Name).ToArray();
 
-            // The splash asks for the storage device before anything else can save.
-            PlatformerGame.deviceManager.PromptForDevice();
-            Frames();
+            // As a player does: Enter on the splash asks for the storage device and shows the
+            // high-score table, B closes it once it has run.
+            Press(Keys.Enter);
+            Seconds(4.2);
+            Press(Keys.B);
+            Seconds(1);
         }
 
         internal string SaveFolder

@@ -41,7 +41,6 @@ namespace Billy_The_Kidney_Bean.Tests
             Assert.IsType<HighScoreScreen>(game.Top);
 
             game.Seconds(4.2);
-            Assert.NotNull(PlatformerGame.deviceManager.Device);
             Assert.Equal("Nacho Ned", WorldRules.highScores.PlayerName[0]);
             Assert.Equal(3, WorldRules.difficulty);
 

@@ -5,30 +5,23 @@ using Microsoft.Xna.Framework;
 namespace Billy_The_Kidney_Bean
 {
     /// <summary>
-    /// A named bloom look.
+    /// A bloom look.
     /// </summary>
     public class BloomSettings
     {
-        public readonly string Name;
-
-        public BloomSettings(string name)
-        {
-            Name = name;
-        }
-
         /// <summary>
         /// The presets the screens pick from, by index 0 to 7.
         /// </summary>
         public static readonly BloomSettings[] PresetSettings =
         {
-            new BloomSettings("Preset 0"),
-            new BloomSettings("Preset 1"),
-            new BloomSettings("Preset 2"),
-            new BloomSettings("Preset 3"),
-            new BloomSettings("Preset 4"),
-            new BloomSettings("Preset 5"),
-            new BloomSettings("Preset 6"),
-            new BloomSettings("Preset 7"),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
+            new BloomSettings(),
         };
     }
 

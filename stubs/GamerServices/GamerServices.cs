@@ -45,7 +45,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// </summary>
     public enum GamerPresenceMode
     {
-        None,
         SelectingAppSettings,
         Losing
     }

@@ -1,6 +1,6 @@
 // Stand-in for video playback. MonoGame's DesktopGL Video and VideoPlayer throw
 // NotImplementedException, so these take their place in the game's namespace. A Video is a
-// small XML asset giving the clip's length and size; there is no decoder, so the player keeps
+// small XML asset giving the clip's length; there is no decoder, so the player keeps
 // time with the clip but has no frame to hand out.
 using System;
 using System.Diagnostics;
@@ -16,8 +16,6 @@ namespace Billy_The_Kidney_Bean
     public class Video
     {
         public TimeSpan Duration { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
     }
 
     /// <summary>
