@@ -212,15 +212,6 @@ namespace Billy_The_Kidney_Bean
                 
                 if (BulletDamage >= MaxBulletDamage)
                 {
-                    if (SpriteSet != "MonsterE")
-                    {
-                        AudioManager.PlayCue("RobotDeadSounds");
-                    }
-                    else
-                    {
-                        AudioManager.PlayCue("drop2");
-                    }
-
                     OnKilled(null);
                 }
             }

@@ -89,6 +89,11 @@ namespace Billy_The_Kidney_Bean
         /// to flash.
         /// </summary>
         static readonly TimeSpan WarningTime = TimeSpan.FromSeconds(30);
+
+        /// <summary>
+        /// The time remaining when the hud was last drawn.
+        /// </summary>
+        private TimeSpan previousTimeRemaining;
         #endregion
 
         #region Initialization
@@ -206,12 +211,13 @@ namespace Billy_The_Kidney_Bean
                 {
                     try
                     {
-                        FileStream fs = File.Open(path, FileMode.Open);
-                        XmlSerializer xml = new XmlSerializer(typeof(SaveGameData));
-                        SaveGameData data = (SaveGameData)xml.Deserialize(fs);
-                        fs.Close();
+                        using (FileStream fs = File.Open(path, FileMode.Open))
+                        {
+                            XmlSerializer xml = new XmlSerializer(typeof(SaveGameData));
+                            SaveGameData data = (SaveGameData)xml.Deserialize(fs);
 
-                        highScore = data.Score;
+                            highScore = data.Score;
+                        }
                     }
                     catch (Exception)
                     {
@@ -277,6 +283,13 @@ namespace Billy_The_Kidney_Bean
                 level.Dispose();
             }
 
+            // The previous level's theme stops before the next one starts.
+            if (ThemeMusic != null)
+            {
+                ThemeMusic.Stop(AudioStopOptions.Immediate);
+                ThemeMusic.Dispose();
+            }
+
             // Level 14 gets its own music cue; every other level uses the main theme.
             if(levelIndex == 14)
                 ThemeMusic = AudioManager.GetCue("OpressiveGloom_KevinMacleod");
@@ -294,9 +307,6 @@ namespace Billy_The_Kidney_Bean
         //Xbox 360 High Score saving
         private void TestHighScore(StorageDevice device, int testscore)
         {
-            // highScore is overwritten with 100 here, so only a testscore above 100 gets past the
-            // comparison, whatever was loaded from disk.
-            highScore = 100;
             //test if high score > stored highscore and save to hardrive
             if (highScore < testscore)
             {
@@ -307,15 +317,11 @@ namespace Billy_The_Kidney_Bean
 
                 try
                 {
-                    // Try searching for the high score file in the storage container.
+                    // The high score file in the storage container.
                     string filename = "highscores.sav";
-                    // The file is only written when it already exists; the method returns without
-                    // writing otherwise.
-                    if (!storageContainer.FileExists(filename))
-                        return;
 
-                    // Open the file.
-                    Stream stream = storageContainer.OpenFile(filename, FileMode.Open);
+                    // Open the file, creating it if necessary.
+                    Stream stream = storageContainer.OpenFile(filename, FileMode.Create);
 
                     // Write the data to the file.
                     XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
@@ -329,6 +335,9 @@ namespace Billy_The_Kidney_Bean
                 {
                     //something wrong happened saving the file to dist
                 }
+
+                // Dispose the container, to commit changes.
+                storageContainer.Dispose();
             }
         }
 
@@ -376,9 +385,6 @@ namespace Billy_The_Kidney_Bean
                 particleEffect.Trigger(new Vector2(level.Player.Position.X, level.Player.Position.Y));
                 float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
                 particleEffect.Update(elapsedTime);
-
-                // While active, base.Update runs twice in one frame: once here and once below.
-                base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
             }
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
@@ -612,39 +618,39 @@ namespace Billy_The_Kidney_Bean
                     level.Player.FlashBilly = false;
             }
 
-            // The 0.5-second windows match cues to a time band rather than an exact instant, so
-            // they still fire when frames skip time. A cue can fire on several frames inside one
-            // window.
-            if (level.TimeRemaining < WarningTime && level.TimeRemaining > TimeSpan.FromSeconds(29.5))
+            // Each cue fires on the one frame whose time remaining crosses its mark, so it still
+            // fires when frames skip time and fires only once.
+            if (level.TimeRemaining < WarningTime && previousTimeRemaining >= WarningTime)
                 level.TriggerBalloonMessage(7);
 
-            if (level.TimeRemaining < TimeSpan.FromSeconds(5) && level.TimeRemaining > TimeSpan.FromSeconds(4.5))
+            if (level.TimeRemaining < TimeSpan.FromSeconds(5) && previousTimeRemaining >= TimeSpan.FromSeconds(5))
                 level.TriggerBalloonMessage(1);
 
             // Countdown announcements while the self destruct is set
             if (level.SelfDestructSet)
             {
-                if (level.TimeRemaining < TimeSpan.FromSeconds(180) && level.TimeRemaining > TimeSpan.FromSeconds(179.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(180) && previousTimeRemaining >= TimeSpan.FromSeconds(180))
                     AudioManager.PlayCue("Warning3Minutes");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(120) && level.TimeRemaining > TimeSpan.FromSeconds(119.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(120) && previousTimeRemaining >= TimeSpan.FromSeconds(120))
                     AudioManager.PlayCue("Warning2Minutes");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(60) && level.TimeRemaining > TimeSpan.FromSeconds(59.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(60) && previousTimeRemaining >= TimeSpan.FromSeconds(60))
                     AudioManager.PlayCue("Warning1Minute");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(30) && level.TimeRemaining > TimeSpan.FromSeconds(29.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(30) && previousTimeRemaining >= TimeSpan.FromSeconds(30))
                     AudioManager.PlayCue("Warning30Seconds");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(15) && level.TimeRemaining > TimeSpan.FromSeconds(14.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(15) && previousTimeRemaining >= TimeSpan.FromSeconds(15))
                     AudioManager.PlayCue("Warning15Seconds");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(5) && level.TimeRemaining > TimeSpan.FromSeconds(4.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(5) && previousTimeRemaining >= TimeSpan.FromSeconds(5))
                     AudioManager.PlayCue("CountDownGoodbyeBilly");
 
-                if (level.TimeRemaining < TimeSpan.FromSeconds(2) && level.TimeRemaining > TimeSpan.FromSeconds(1.5))
+                if (level.TimeRemaining < TimeSpan.FromSeconds(2) && previousTimeRemaining >= TimeSpan.FromSeconds(2))
                     AudioManager.PlayCue("CountDownItsBeenFun");
             }
+            previousTimeRemaining = level.TimeRemaining;
 
             #region HUD CODE
             float hudScale = 1.2f;

@@ -534,15 +534,20 @@ namespace Billy_The_Kidney_Bean
 
             Stream stream = container.OpenFile(filePath, FileMode.Create);
 
-            // Convert the object to XML data and put it in the stream.
-            XmlSerializer serializer = new XmlSerializer(typeof(WorldRules.HighScoreData));
-            serializer.Serialize(stream, WorldRules.highScores);
+            try
+            {
+                // Convert the object to XML data and put it in the stream.
+                XmlSerializer serializer = new XmlSerializer(typeof(WorldRules.HighScoreData));
+                serializer.Serialize(stream, WorldRules.highScores);
+            }
+            finally
+            {
+                // Close the file.
+                stream.Close();
 
-            // Close the file.
-            stream.Close();
-
-            // Dispose the container, to commit changes.
-            container.Dispose();
+                // Dispose the container, to commit changes.
+                container.Dispose();
+            }
         }
 
         static void LoadHighScores(StorageDevice device)

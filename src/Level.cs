@@ -161,6 +161,7 @@ namespace Billy_The_Kidney_Bean
             particleSprite = new Texture2D[10];
             
             // Determine the time remaining and level title, as well as it's layer set and how to draw it
+            levelTitle = null;
             foreach (Property property in map.Properties)
             {
                 
@@ -201,7 +202,6 @@ namespace Billy_The_Kidney_Bean
                     timeRemaining = TimeSpan.FromMinutes(time);
                 }
 
-                levelTitle = null;
                 if (property.Name == "LevelTitle")
                 {
                     levelTitle = property.RawValue;
@@ -930,7 +930,7 @@ namespace Billy_The_Kidney_Bean
                     AudioManager.PlayCue("MUM_jingle03");
                 }
 
-                NextLife += Score + 4000 + (500 * WorldRules.difficulty);
+                NextLife = Score + 4000 + (500 * WorldRules.difficulty);
             }
 
 

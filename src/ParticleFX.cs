@@ -79,8 +79,9 @@ namespace Billy_The_Kidney_Bean
         {
 
             // Asset name is relative to the content root, so fileName is given without extension
-            // and loads from the EffectLibrary folder.
-            sparkleEffect = Level.Content.Load<ParticleEffect>(@"EffectLibrary\" + fileName);
+            // and loads from the EffectLibrary folder. The content manager hands every caller the
+            // same cached effect, so each instance takes its own copy.
+            sparkleEffect = Level.Content.Load<ParticleEffect>(@"EffectLibrary\" + fileName).DeepCopy();
 
 
             // Order matters: the effect's emitters load their textures first, Initialise then

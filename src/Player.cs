@@ -417,7 +417,7 @@ namespace Billy_The_Kidney_Bean
                         sprite.PlayAnimation(ladderDownAnimation);
                         showGun = false;
                     }
-                    else if (Velocity.Y - 0.02f < 0)
+                    else if (Velocity.Y + 0.02f < 0)
                     {
                         sprite.PlayAnimation(ladderUpAnimation);
                         showGun = false;

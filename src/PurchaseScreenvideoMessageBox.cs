@@ -113,6 +113,14 @@ namespace Billy_The_Kidney_Bean
             vidPlayer = new VideoPlayer();
         }
 
+        /// <summary>
+        /// Releases the video player when the box is removed.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            vidPlayer.Dispose();
+        }
+
 
         #endregion
 

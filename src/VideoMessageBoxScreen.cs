@@ -110,6 +110,14 @@ namespace Billy_The_Kidney_Bean
 
         }
 
+        /// <summary>
+        /// Releases the video player when the box is removed.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            vidPlayer.Dispose();
+        }
+
 
         #endregion
 

@@ -27,11 +27,11 @@ namespace Billy_The_Kidney_Bean
             
             while (!result.IsCompleted)
             {
-                if (result.IsCompleted)
-                {
-                    storageDevice = StorageDevice.EndShowSelector(result);
-                    return true;
-                }
+            }
+            if (result.IsCompleted)
+            {
+                storageDevice = StorageDevice.EndShowSelector(result);
+                return true;
             }
             return false;
         }

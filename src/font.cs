@@ -149,7 +149,7 @@ namespace Billy_The_Kidney_Bean
             FontInfo info = fontInfo[(int)fontStyle];
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ')
+                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
                 {
                     int index = info.Characters.IndexOf(digits[i]);
                     // Glyphs form one strip of CharacterSpacing-wide cells that wraps at the
@@ -162,7 +162,8 @@ namespace Billy_The_Kidney_Bean
                             info.CharacterWidth, info.CharacterHeight), color);
                 }
                 // Commas and colons advance half a cell, e.g. 17 px instead of 34 for numbers3.
-                // Spaces are not drawn but still advance a full cell.
+                // Spaces, and characters missing from the table, are not drawn but still advance
+                // a full cell.
                 xPos += (digits[i] == ',' || digits[i] == ':' ? info.CharacterWidth / 2 : info.CharacterWidth);
             }
         }
@@ -177,7 +178,7 @@ namespace Billy_The_Kidney_Bean
             FontInfo info = fontInfo[(int)fontStyle];
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ')
+                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
                 {
                     int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
@@ -227,7 +228,7 @@ namespace Billy_The_Kidney_Bean
             float yPos = y;
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ')
+                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
                 {
                     int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
@@ -373,10 +374,10 @@ namespace Billy_The_Kidney_Bean
                 {
                     if (word.Length > 0)
                     {
-                        // A word joins the line only if the scaled width plus spacing stays
-                        // strictly below boxwidth. A word wider than the box is never split; it
-                        // starts its own line and overhangs.
-                        if ((thisfont.MeasureString(currentLine + " " + word).X)*xScale + spacing < boxwidth)
+                        // A word joins an empty line, or one whose scaled width plus spacing then
+                        // stays strictly below boxwidth. A word wider than the box is never split;
+                        // it starts its own line and overhangs.
+                        if (currentLine == "" || (thisfont.MeasureString(currentLine + " " + word).X)*xScale + spacing < boxwidth)
                         {
                             if (currentLine == "")
                             {
@@ -425,7 +426,7 @@ namespace Billy_The_Kidney_Bean
             float yPos = y;
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ')
+                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
                 {
                     int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
@@ -474,7 +475,7 @@ namespace Billy_The_Kidney_Bean
                             // Lines advance by the unscaled CharacterHeight.
                             lineHeight += info.CharacterHeight;
                             currentLine = "";
-                            charCount = word.Length;
+                            charCount = 0;
                             break;
                         default:
                             break;
@@ -485,9 +486,10 @@ namespace Billy_The_Kidney_Bean
                     if (word.Length > 0)
                     {
                         // Each word costs its length plus one for the separating space, and the
-                        // total must stay strictly below charsInBox. With 6 slots, "CAT" makes 4,
-                        // then "DOG" would make 8, so DOG starts a new line.
-                        if ((charCount + word.Length + 1) < charsInBox)
+                        // total must stay strictly below charsInBox; a line's first word always
+                        // joins it. With 6 slots, "CAT" makes 4, then "DOG" would make 8, so DOG
+                        // starts a new line.
+                        if (currentLine == "" || (charCount + word.Length + 1) < charsInBox)
                         {
                             if (currentLine == "")
                             {

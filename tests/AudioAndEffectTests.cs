@@ -1,7 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using ProjectMercury;
 using Xunit;
 
 namespace Billy_The_Kidney_Bean.Tests
@@ -32,6 +35,18 @@ namespace Billy_The_Kidney_Bean.Tests
                 Assert.True(cue.IsPlaying, name);
                 cue.Stop(AudioStopOptions.Immediate);
             }
+        }
+
+        [Fact]
+        public void TwoParticleEffectsFromOneFileRunApart()
+        {
+            Level level = game.NewLevel(0);
+            ParticleFX running = new ParticleFX(level, "MagicTrail", new Vector2(100, 100), true, true);
+            ParticleFX idle = new ParticleFX(level, "MagicTrail", new Vector2(300, 100), false, false);
+            running.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+            Assert.True(GameFixture.Field<ParticleEffect>(running, "sparkleEffect")[0].ActiveParticlesCount > 0);
+            Assert.Equal(0, GameFixture.Field<ParticleEffect>(idle, "sparkleEffect")[0].ActiveParticlesCount);
+            level.Dispose();
         }
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -58,6 +61,20 @@ namespace Billy_The_Kidney_Bean.Tests
             game.Seconds(0.5);
             game.Hold();
             Assert.True(level.Player.Position.X > x + 64);
+        }
+
+        [Fact]
+        public void ASelfDestructWarningPlaysOnceAsTheTimePassesItsMark()
+        {
+            GameplayScreen gameplay = Play(0);
+            Level level = LevelOf(gameplay);
+            level.SelfDestructSet = true;
+            level.TimeRemaining = TimeSpan.FromSeconds(180);
+            game.Frames(3);
+
+            AudioEngine engine = (AudioEngine)typeof(AudioManager).GetField("audioEngine", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            List<Cue> cues = (List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine);
+            Assert.Single(cues, cue => cue.Name == "Warning3Minutes");
         }
 
         [Fact]

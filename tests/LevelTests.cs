@@ -140,6 +140,8 @@ namespace Billy_The_Kidney_Bean.Tests
         public void ALiftCarriesThePlayerAndTurnsAtAStopper()
         {
             Level level = game.NewLevel(1);
+            // The title stands first among this map's properties.
+            Assert.Equal("Going Up", level.LevelTitle);
             MovableTile lift = level.movableTiles.First(tile => tile.Velocity.X == 0 && tile.Collision == TileCollision.Impassable);
             level.Player.Position = new Vector2(lift.BoundingRectangle.Center.X, lift.BoundingRectangle.Top);
             game.Run(level, 60);
@@ -162,6 +164,10 @@ namespace Billy_The_Kidney_Bean.Tests
             GameFixture.SetField(level, "score", 3600);
             game.Run(level, 1);
             Assert.Equal(4, level.Player.Lives);
+            // The next threshold is 4000 (plus the difficulty's share) past the score that passed.
+            GameFixture.SetField(level, "score", 3600 + 4000 + 500 * WorldRules.difficulty + 1);
+            game.Run(level, 1);
+            Assert.Equal(5, level.Player.Lives);
             level.Dispose();
 
             level = game.NewLevel(0, 5);

@@ -22,6 +22,14 @@ namespace Billy_The_Kidney_Bean.Tests
             this.game = game;
         }
 
+        [Fact]
+        public void TheStorageCheckWaitsForTheSelectorAndKeepsTheDevice()
+        {
+            WorldRules.storageDevice = null;
+            Assert.True(WorldRules.IsStorageDeviceOK());
+            Assert.NotNull(WorldRules.storageDevice);
+        }
+
         void WriteSettings(WorldRules.GameSettingsData settings)
         {
             using (StorageContainer container = game.OpenContainer())

@@ -52,6 +52,17 @@ namespace ProjectMercury
         }
 
         /// <summary>
+        /// A copy with its own emitters and particles.
+        /// </summary>
+        public ParticleEffect DeepCopy()
+        {
+            ParticleEffect copy = new ParticleEffect();
+            foreach (Emitter emitter in Emitters)
+                copy.Add(emitter.DeepCopy());
+            return copy;
+        }
+
+        /// <summary>
         /// Loads every emitter's particle texture.
         /// </summary>
         public void LoadContent(ContentManager content)
@@ -148,6 +159,18 @@ namespace ProjectMercury.Emitters
         internal Particle[] Particles
         {
             get { return particles; }
+        }
+
+        /// <summary>
+        /// A copy with its own particles and modifier list; the modifiers themselves hold no state.
+        /// </summary>
+        public Emitter DeepCopy()
+        {
+            Emitter copy = (Emitter)MemberwiseClone();
+            copy.particles = (Particle[])particles.Clone();
+            copy.Modifiers = new ModifierCollection();
+            copy.Modifiers.AddRange(Modifiers);
+            return copy;
         }
 
         public void LoadContent(ContentManager content)

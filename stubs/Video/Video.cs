@@ -21,7 +21,7 @@ namespace Billy_The_Kidney_Bean
     /// <summary>
     /// Plays a clip against the clock: Playing until its duration has passed, unless looped.
     /// </summary>
-    public class VideoPlayer
+    public class VideoPlayer : IDisposable
     {
         Video video;
         readonly Stopwatch clock = new Stopwatch();
@@ -49,6 +49,14 @@ namespace Billy_The_Kidney_Bean
         public void Stop()
         {
             clock.Reset();
+        }
+
+        /// <summary>
+        /// There is no decoder to release; the clip stops.
+        /// </summary>
+        public void Dispose()
+        {
+            Stop();
         }
 
         /// <summary>
