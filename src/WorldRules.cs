@@ -28,12 +28,8 @@ namespace Billy_The_Kidney_Bean
             while (!result.IsCompleted)
             {
             }
-            if (result.IsCompleted)
-            {
-                storageDevice = StorageDevice.EndShowSelector(result);
-                return true;
-            }
-            return false;
+            storageDevice = StorageDevice.EndShowSelector(result);
+            return true;
         }
 
         /// <summary>

@@ -149,9 +149,9 @@ namespace Billy_The_Kidney_Bean
             FontInfo info = fontInfo[(int)fontStyle];
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
+                int index = info.Characters.IndexOf(digits[i]);
+                if (digits[i] != ' ' && index >= 0)
                 {
-                    int index = info.Characters.IndexOf(digits[i]);
                     // Glyphs form one strip of CharacterSpacing-wide cells that wraps at the
                     // texture width. x is the strip offset modulo the width, and the row is the
                     // offset divided by it. On a 1000-pixel sheet with spacing 100, 'M' (index 12)
@@ -178,9 +178,9 @@ namespace Billy_The_Kidney_Bean
             FontInfo info = fontInfo[(int)fontStyle];
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
+                int index = info.Characters.IndexOf(digits[i]);
+                if (digits[i] != ' ' && index >= 0)
                 {
-                    int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
                     r.Next(-speed, speed);
                     if (bobble)
@@ -228,9 +228,9 @@ namespace Billy_The_Kidney_Bean
             float yPos = y;
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
+                int index = info.Characters.IndexOf(digits[i]);
+                if (digits[i] != ' ' && index >= 0)
                 {
-                    int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
                     r.Next(-speed, speed);
                     if (bobble)
@@ -426,9 +426,9 @@ namespace Billy_The_Kidney_Bean
             float yPos = y;
             for (int i = 0; i < digits.Length; ++i)
             {
-                if (digits[i] != ' ' && info.Characters.IndexOf(digits[i]) >= 0)
+                int index = info.Characters.IndexOf(digits[i]);
+                if (digits[i] != ' ' && index >= 0)
                 {
-                    int index = info.Characters.IndexOf(digits[i]);
                     Random r = new Random();
                     r.Next(-speed, speed);
                     if (bobble)

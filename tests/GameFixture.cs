@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
@@ -141,6 +142,11 @@ namespace Billy_The_Kidney_Bean.Tests
         {
             StorageDevice device = StorageDevice.EndShowSelector(StorageDevice.BeginShowSelector(PlayerIndex.One, null, null));
             return device.EndOpenContainer(device.BeginOpenContainer("BillyTheKidneyBean", null, null));
+        }
+
+        internal static AudioEngine AudioEngine
+        {
+            get { return (AudioEngine)typeof(AudioManager).GetField("audioEngine", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
         }
 
         internal static T Field<T>(object owner, string name)

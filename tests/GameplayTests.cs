@@ -72,8 +72,7 @@ namespace Billy_The_Kidney_Bean.Tests
             level.TimeRemaining = TimeSpan.FromSeconds(180);
             game.Frames(3);
 
-            AudioEngine engine = (AudioEngine)typeof(AudioManager).GetField("audioEngine", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            List<Cue> cues = (List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine);
+            List<Cue> cues = (List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameFixture.AudioEngine);
             Assert.Single(cues, cue => cue.Name == "Warning3Minutes");
         }
 

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -107,8 +106,7 @@ namespace Billy_The_Kidney_Bean.Tests
 
         static object AudioCategoryOf(string name)
         {
-            AudioEngine engine = (AudioEngine)typeof(AudioManager).GetField("audioEngine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            return engine.GetCategory(name);
+            return GameFixture.AudioEngine.GetCategory(name);
         }
 
         [Theory]
