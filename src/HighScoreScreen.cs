@@ -307,7 +307,7 @@ namespace Billy_The_Kidney_Bean
 
             // Integer division makes menuColor.R / 255 either 0 or 1, so for white this gives
             // TransitionAlpha in each channel.
-            Color color = new Color(menuColor.R / 255 * TransitionAlpha, menuColor.G / 255 * TransitionAlpha, menuColor.B / 255 * TransitionAlpha, (int)TransitionAlpha);
+            Color color = new Color(menuColor.R / 255 * TransitionAlpha, menuColor.G / 255 * TransitionAlpha, menuColor.B / 255 * TransitionAlpha, TransitionAlpha);
 
             ScreenManager.SpriteBatch.Draw(titleTexture0, titlePosition, color);
 
@@ -346,7 +346,7 @@ namespace Billy_The_Kidney_Bean
 
                     // Colour channels are scaled by TransitionAlpha / 255 so that rows fade with
                     // the screen.
-                    iconColor = new Color(iconColor.R * TransitionAlpha / 255, iconColor.G * TransitionAlpha / 255, iconColor.B * TransitionAlpha / 255, (int)TransitionAlpha);
+                    iconColor = new Color(iconColor.R * TransitionAlpha / 255, iconColor.G * TransitionAlpha / 255, iconColor.B * TransitionAlpha / 255, TransitionAlpha);
 
                     float textScale = 1.3f;
 
@@ -386,17 +386,17 @@ namespace Billy_The_Kidney_Bean
                         scoreColor.B,
                         TransitionAlpha);
 
-                    scoreColor = new Color(scoreColor.R * TransitionAlpha / 255, scoreColor.G * TransitionAlpha / 255, scoreColor.B * TransitionAlpha / 255, (int)TransitionAlpha);
+                    scoreColor = new Color(scoreColor.R * TransitionAlpha / 255, scoreColor.G * TransitionAlpha / 255, scoreColor.B * TransitionAlpha / 255, TransitionAlpha);
 
                     //Highlight the newly inserted score...
                     if (isMe)
                     {
                         Color pulseColor = Color.White;
 
-                        scoreColor = new Color((int)pulseColor.R,
+                        scoreColor = new Color(pulseColor.R,
                         Color.White.G,
                         Color.White.B,
-                        (int)TransitionAlpha);
+                        TransitionAlpha);
 
 
                         // The sound plays once per insert; the flag is cleared on the first frame
@@ -428,7 +428,7 @@ namespace Billy_The_Kidney_Bean
 
                     Color chilliColor = Color.White;
 
-                    chilliColor = new Color(chilliColor.R * TransitionAlpha / 255, chilliColor.G * TransitionAlpha / 255, chilliColor.B * TransitionAlpha / 255, (int)TransitionAlpha);
+                    chilliColor = new Color(chilliColor.R * TransitionAlpha / 255, chilliColor.G * TransitionAlpha / 255, chilliColor.B * TransitionAlpha / 255, TransitionAlpha);
 
                     // GameType + 1 icons are drawn, centred on the column at 25 pixels apart; a
                     // GameType of 2 draws three icons starting 47 pixels left of the column

@@ -1527,9 +1527,9 @@ namespace Billy_The_Kidney_Bean
         {
 
             // Calculate the visible range of tiles.
-            int left = (int)Math.Floor((float)(cameraPosition / Tile.Width));
+            int left = (int)Math.Floor(cameraPosition / Tile.Width);
             int right = left + spriteBatch.GraphicsDevice.Viewport.Width / Tile.Width;
-            right = Math.Min(right, (int)Width) + 1;
+            right = Math.Min(right, Width) + 1;
             if (right > tiles.GetUpperBound(0))
                 right = tiles.GetUpperBound(0) + 1;
             // For each tile position

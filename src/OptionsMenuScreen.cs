@@ -626,7 +626,7 @@ namespace Billy_The_Kidney_Bean
 
             // WorldRules changes at once, not only when the screen closes. OutputSelections writes
             // the same value again.
-            WorldRules.musicVolume = (float)displayMusicVolume / 5f;
+            WorldRules.musicVolume = displayMusicVolume / 5f;
         }
 
 
@@ -639,7 +639,7 @@ namespace Billy_The_Kidney_Bean
                 displayMusicVolume = 0;
             }
 
-            WorldRules.musicVolume = (float)displayMusicVolume / 5f;
+            WorldRules.musicVolume = displayMusicVolume / 5f;
         }
 
 
@@ -657,7 +657,7 @@ namespace Billy_The_Kidney_Bean
                 displaySFXVolume = 10;
             }
 
-            WorldRules.sfxVolume = (float)displaySFXVolume / 5f;
+            WorldRules.sfxVolume = displaySFXVolume / 5f;
 
             // A fresh jingle cue plays on every press, including when the value is already at a
             // limit.
@@ -676,7 +676,7 @@ namespace Billy_The_Kidney_Bean
                 displaySFXVolume = 0;
             }
 
-            WorldRules.sfxVolume = (float)displaySFXVolume / 5f;
+            WorldRules.sfxVolume = displaySFXVolume / 5f;
 
 
             Cue ringJingle = AudioManager.GetCue("Ring_Jingle");
@@ -692,7 +692,7 @@ namespace Billy_The_Kidney_Bean
         int CorrectedVolume(float musicVolume)
         {
             // Same mapping as the display scale. It truncates, so 0.5f gives 2.
-            int tempint = (int)((float)musicVolume * 5f);
+            int tempint = (int)(musicVolume * 5f);
 
             return tempint;
         }
@@ -708,8 +708,8 @@ namespace Billy_The_Kidney_Bean
             WorldRules.startingLevel = startingLevel;
             WorldRules.highestLevelCompleted = highestLevelCompleted;
             // Volumes come from the display steps, not from musicVolume, so 7 steps save 1.4f.
-            WorldRules.musicVolume = (float)displayMusicVolume / 5f; ;
-            WorldRules.sfxVolume = (float)displaySFXVolume / 5f;
+            WorldRules.musicVolume = displayMusicVolume / 5f; ;
+            WorldRules.sfxVolume = displaySFXVolume / 5f;
 
             // Values are saved only when a storage device is connected; otherwise they last only
             // in WorldRules.
@@ -777,13 +777,13 @@ namespace Billy_The_Kidney_Bean
 
             this.ScreenManager.SpriteBatch.Begin();
 
-            Color objectColor = new Color(tintColor.R / 255 * TransitionAlpha, tintColor.G / 255 * TransitionAlpha, tintColor.B / 255 * TransitionAlpha, (int)TransitionAlpha);   
+            Color objectColor = new Color(tintColor.R / 255 * TransitionAlpha, tintColor.G / 255 * TransitionAlpha, tintColor.B / 255 * TransitionAlpha, TransitionAlpha);   
             this.ScreenManager.SpriteBatch.Draw(titleTexture, titleTexturePosition, objectColor);
             this.ScreenManager.SpriteBatch.Draw(exitTexture, new Vector2(1030, titleTexturePosition.Y), objectColor);
             this.ScreenManager.SpriteBatch.Draw(tagTexture, tagTexturePosition, objectColor);
 
             objectColor = Color.White;
-            objectColor = new Color(tintColor.R / 255 * TransitionAlpha, tintColor.G / 255 * TransitionAlpha, tintColor.B / 255 * TransitionAlpha, (int)TransitionAlpha);
+            objectColor = new Color(tintColor.R / 255 * TransitionAlpha, tintColor.G / 255 * TransitionAlpha, tintColor.B / 255 * TransitionAlpha, TransitionAlpha);
             
             // One chilli is drawn per difficulty step, so difficulty 2 draws three icons.
             for( int i = 0; i < difficulty + 1; i++ )
@@ -791,7 +791,7 @@ namespace Billy_The_Kidney_Bean
                 // Icons sit 25 px apart around x 870, shifted 10 px left. For three icons, 75 / 2
                 // is 37 in integer math, so x is 823, 848 and 873. They are drawn 285 px above the
                 // tag line.
-                this.ScreenManager.SpriteBatch.Draw(this.chilliTexture, new Vector2(870 - ((difficulty + 1) * 25 / 2) + (i * 25) - 10, tagTexturePosition.Y - 285), new Color((int)objectColor.R, (int)objectColor.G, (int)objectColor.B, (int)TransitionAlpha));
+                this.ScreenManager.SpriteBatch.Draw(this.chilliTexture, new Vector2(870 - ((difficulty + 1) * 25 / 2) + (i * 25) - 10, tagTexturePosition.Y - 285), new Color(objectColor.R, objectColor.G, objectColor.B, TransitionAlpha));
             }
 
 

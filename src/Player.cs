@@ -1018,7 +1018,7 @@ namespace Billy_The_Kidney_Bean
                                     && position.X + localBounds.Width / 2 - 1 <= (x + 1) * Tile.Width)
                                 {
                                     float percent = position.X + localBounds.Width / 2 - (x * Tile.Width);
-                                    percent = percent / (float)Tile.Width;
+                                    percent = percent / Tile.Width;
                                     position.Y = MathHelper.Lerp((float)y * Tile.Height
                                         , (float)(y + 1) * Tile.Height, 1 - percent) - 1;
 
@@ -1045,7 +1045,7 @@ namespace Billy_The_Kidney_Bean
                                     // TLBR is sampled at the hero's left side and falls from left
                                     // to right.
                                     float percent = position.X - localBounds.Width / 2 - (x * Tile.Width);
-                                    percent = percent / (float)Tile.Width;
+                                    percent = percent / Tile.Width;
                                     position.Y = MathHelper.Lerp((float)y * Tile.Height
                                             , (float)(y + 1) * Tile.Height, percent) - 1;
 
@@ -1327,7 +1327,7 @@ namespace Billy_The_Kidney_Bean
             }
 
             if (showGun && isAlive && sightsOn)
-                spriteBatch.Draw(AimingTexture, new Rectangle((int)LaserOriginOffset.X, (int)LaserOriginOffset.Y, 160 - (50 * WorldRules.difficulty), (int)1), null, Color.White, rotationOffsetValue, new Vector2(0, 0), SpriteEffects.None, 1);
+                spriteBatch.Draw(AimingTexture, new Rectangle((int)LaserOriginOffset.X, (int)LaserOriginOffset.Y, 160 - (50 * WorldRules.difficulty), 1), null, Color.White, rotationOffsetValue, new Vector2(0, 0), SpriteEffects.None, 1);
 
             foreach (GameObject bullet in bullets)
             {

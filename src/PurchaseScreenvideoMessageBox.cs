@@ -217,7 +217,7 @@ namespace Billy_The_Kidney_Bean
             // alpha.
             Color color = new Color(255 * TransitionAlpha / 255, 
                             255 * TransitionAlpha / 255, 
-                            255 * TransitionAlpha / 255, (byte)TransitionAlpha);
+                            255 * TransitionAlpha / 255, TransitionAlpha);
 
             // A looping video is replayed each time it is seen stopped. A non-looping one is
             // started only the first time.

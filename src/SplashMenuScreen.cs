@@ -136,14 +136,14 @@ namespace Billy_The_Kidney_Bean
             Color titleColor = new Color(color.R / byte.MaxValue * TransitionAlpha,
                                     color.G / byte.MaxValue * TransitionAlpha,
                                     color.B / byte.MaxValue * TransitionAlpha,
-                                    (byte)TransitionAlpha);
+                                    TransitionAlpha);
 
             ScreenManager.SpriteBatch.Draw(titleTexture, titleHelperOrigin, titleColor);
             // Draw the title tag line
             ScreenManager.SpriteBatch.Draw(tagLineTexture,
                                        tagLineOrigin,
                                        new Color(color.R, color.G, color.B,
-                                                  (byte)TransitionAlpha));
+                                                  TransitionAlpha));
             ScreenManager.SpriteBatch.End();
             base.Draw(gameTime);
         }

@@ -84,7 +84,7 @@ namespace Billy_The_Kidney_Bean
 
             // Fades in over 3.5 seconds but out over 0.5, so the clip appears slowly and closes
             // quickly.
-            TransitionOnTime = TimeSpan.FromSeconds((double)3.5);
+            TransitionOnTime = TimeSpan.FromSeconds(3.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
         }
 
@@ -236,7 +236,7 @@ namespace Billy_The_Kidney_Bean
                 (int)(255.0f * TransitionAlpha / 255f),
                 (int)(255.0f * TransitionAlpha / 255f),
                 (int)(255.0f * TransitionAlpha / 255f),
-                (int)(TransitionAlpha));
+                TransitionAlpha);
 
             // A looping clip is replayed whenever it is found stopped. A non-looping clip plays
             // once, because HasStartedPlaying stays true after it ends.

@@ -214,7 +214,7 @@ namespace Billy_The_Kidney_Bean
 
             // With width 100, spacing 10 and scale 0.5, each character takes (100 + 10) * 0.5 = 55
             // px.
-            float baseCharWidth = ((float)(info.CharacterWidth + (float)info.CharacterWidth * ((float)spacing / 100.0f))) * scale;
+            float baseCharWidth = (info.CharacterWidth + info.CharacterWidth * (spacing / 100.0f)) * scale;
 
             float totalWidth = 0;
             for (int i = 0; i < digits.Length; ++i)
@@ -224,7 +224,7 @@ namespace Billy_The_Kidney_Bean
                 totalWidth += (digits[i] == ',' || digits[i] == ':' || digits[i] == 'I' || digits[i] == '1' ? (baseCharWidth / 1.9f) : baseCharWidth);
             }
             
-            float xPos = x-totalWidth/2.0f*(float)justify;
+            float xPos = x-totalWidth/2.0f*justify;
             float yPos = y;
             for (int i = 0; i < digits.Length; ++i)
             {
@@ -360,10 +360,10 @@ namespace Billy_The_Kidney_Bean
                     switch (word)
                     {
                         case "$n":
-                            DrawSFScaled(spriteBatch, thisfont, x, (int)lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                            DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
                             // Lines step by the scaled height of a space. "$n $n" leaves a blank
                             // line, because an empty line draws nothing but still advances.
-                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * (float)yScale);
+                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
                             currentLine = "";
                             break;
                         default:
@@ -390,8 +390,8 @@ namespace Billy_The_Kidney_Bean
                         }
                         else
                         {
-                            DrawSFScaled(spriteBatch, thisfont, x, (int)lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
-                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * (float)yScale);
+                            DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
                             currentLine = word;
                         }
                     }
@@ -401,7 +401,7 @@ namespace Billy_The_Kidney_Bean
             // drawn here.
             if (currentLine != "")
             {
-                DrawSFScaled(spriteBatch, thisfont, x, (int)lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
                 lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
             }
         }
@@ -414,7 +414,7 @@ namespace Billy_The_Kidney_Bean
         {
             FontInfo info = fontInfo[(int)fontStyle];
 
-            float baseCharWidth = ((float)(info.CharacterWidth + (float)info.CharacterWidth * ((float)spacing / 100.0f))) * scale;
+            float baseCharWidth = (info.CharacterWidth + info.CharacterWidth * (spacing / 100.0f)) * scale;
 
             float totalWidth = 0;
             for (int i = 0; i < digits.Length; ++i)
