@@ -118,8 +118,6 @@ namespace Billy_The_Kidney_Bean
         /// Counts down the opening or closing of the door.
         public void Update(GameTime gameTime)
         {
-            float particleTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             if (!IsAlive)
             {
                 return;

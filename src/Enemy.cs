@@ -385,9 +385,6 @@ namespace Billy_The_Kidney_Bean
             Vector2 depth = bounds.GetIntersectionDepth(tileBounds);
             if (depth != Vector2.Zero)
             {
-                float absDepthX = Math.Abs(depth.X);
-                float absDepthY = Math.Abs(depth.Y);
-
                 if (collision == TileCollision.Impassable)
                 {
                     position = new Vector2(position.X + depth.X, position.Y);

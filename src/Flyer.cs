@@ -142,12 +142,11 @@ namespace Billy_The_Kidney_Bean
         public void Update(GameTime gameTime)
         {
             float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            float particlesDeltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
             // Only a flyer that finds the level flag clear advances its particle effect. While the
             // flag is set, other flyers' effects are not updated.
             if (!level.UpdatedFlyerEffects)
             {
-                flyerKilledEffect.Update(particlesDeltaTime);
+                flyerKilledEffect.Update(deltaTime);
                 level.UpdatedFlyerEffects = true;
             }
 

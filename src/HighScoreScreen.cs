@@ -290,18 +290,11 @@ namespace Billy_The_Kidney_Bean
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
             Color menuColor = Color.White;
-            Vector2 saveBoxTextOffset = new Vector2(0, 0);
             Vector2 titlePosition = new Vector2((viewportSize.X - titleTexture0.Width) / 2, viewportSize.Y * WorldRules.menuTitleVerticalPosition);
 
             // The title slides up off screen as the transition runs; at TransitionPosition 0.5 it
             // sits 0.25 * 256 = 64 pixels higher.
             titlePosition.Y -= (float)Math.Pow(TransitionPosition, 2) * 256;
-
-            Rectangle questionBoxRect = new Rectangle(240, 160, 800, 500);
-            Rectangle questionTextRect = new Rectangle(280, 200, 700, 150);
-            int border = 5;
-            Rectangle questionBoxRectBorder = new Rectangle(questionBoxRect.X - border, questionBoxRect.Y - border,
-                questionBoxRect.Width + 2 * border, questionBoxRect.Height + 2 * border);
 
             ScreenManager.SpriteBatch.Begin();
 
@@ -312,13 +305,6 @@ namespace Billy_The_Kidney_Bean
             ScreenManager.SpriteBatch.Draw(titleTexture0, titlePosition, color);
 
             if (timer.PercentComplete > 0.85) ScreenManager.SpriteBatch.Draw(exitTexture, new Vector2(1030, titlePosition.Y), color);
-
-            int widthSlideQBox = 700;
-
-            Rectangle qTextBoxRect = new Rectangle((int)saveBoxTextOffset.X + 45, (int)saveBoxTextOffset.Y + 24,
-                widthSlideQBox - (int)((timer.PercentComplete) * widthSlideQBox), 300);
-
-            Color formerColor = Color.White;
 
             for (int i = 0; i < WorldRules.highScores.Count; i++)
             {

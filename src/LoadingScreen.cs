@@ -170,11 +170,9 @@ namespace Billy_The_Kidney_Bean
                 // message while that is going on.
 
                 SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-                SpriteFont font = ScreenManager.Font;
 
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
                 Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
-                Vector2 textSize = ScreenManager.BBFont.MeasureString("Loading...");
 
                 Vector2 textBlockPosition = viewportSize / 2f;
 

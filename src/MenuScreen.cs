@@ -209,7 +209,6 @@ namespace Billy_The_Kidney_Bean
                 color = new Color(color.R, color.G, color.B, TransitionAlpha);
 
                 // center each menu entry
-                Vector2 verticalOffset = new Vector2(0, (ScreenManager.BBFont.LineSpacing / 2));
                 Vector2 textSize = ScreenManager.BBLrgFont.MeasureString(menuEntry.ToString());
                 position.X = viewportSize.X / 2 - (textSize.X / 2)*drawScale;
                 

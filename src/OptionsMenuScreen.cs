@@ -129,10 +129,6 @@ namespace Billy_The_Kidney_Bean
             chilliTexture = ScreenManager.Game.Content.Load<Texture2D>("Sprites/Powerup");
             
 
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            int width = viewport.Width;
-            int height = ScreenManager.GraphicsDevice.Viewport.Height;
-
             base.LoadContent();
         }
 
@@ -692,9 +688,7 @@ namespace Billy_The_Kidney_Bean
         int CorrectedVolume(float musicVolume)
         {
             // Same mapping as the display scale. It truncates, so 0.5f gives 2.
-            int tempint = (int)(musicVolume * 5f);
-
-            return tempint;
+            return (int)(musicVolume * 5f);
         }
 
         /// <summary>

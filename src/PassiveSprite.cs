@@ -125,8 +125,6 @@ namespace Billy_The_Kidney_Bean
         /// </summary>
         public void LoadContent(string spriteSet, float frameTime)
         {
-            Random spriteRand = new Random();
-
             spriteSet = "Sprites/PassiveSprites/" + spriteSet;
 
             // Sprite sheets are loaded through the level's ContentManager from
@@ -156,8 +154,6 @@ namespace Billy_The_Kidney_Bean
         /// </summary>
         public void Update(GameTime gameTime)
         {
-            double time = gameTime.ElapsedGameTime.TotalSeconds;
-
             if (!IsAlive)
             {
                 return;
@@ -173,7 +169,6 @@ namespace Billy_The_Kidney_Bean
         /// </summary>
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            Random spriteRand = new Random();
             sprite.PlayAnimation(normalAnimation);
 
             SpriteEffects flip = direction < 0 ? SpriteEffects.FlipHorizontally : SpriteEffects.None;

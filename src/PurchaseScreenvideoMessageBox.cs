@@ -268,7 +268,6 @@ namespace Billy_The_Kidney_Bean
 
             // Darken down any other screens that were drawn beneath the popup.
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
 
 
             // The screens beneath are darkened to two thirds of the transition alpha.

@@ -53,10 +53,6 @@ namespace Billy_The_Kidney_Bean
             titleTexture = ScreenManager.Game.Content.Load<Texture2D>("Screens/BillyScene01");
             tagLineTexture = ScreenManager.Game.Content.Load<Texture2D>("Titles/BTKBTitle");
 
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            int screenWidth = viewport.Width;
-            int screenHeight = ScreenManager.GraphicsDevice.Viewport.Height;
-
             base.LoadContent();
         }
 

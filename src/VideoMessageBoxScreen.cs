@@ -259,7 +259,6 @@ namespace Billy_The_Kidney_Bean
 
             // Darken down any other screens that were drawn beneath the popup.
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
 
             // Dims the screens beneath to two thirds of the transition alpha. For example, 255
             // gives 170.

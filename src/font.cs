@@ -181,8 +181,6 @@ namespace Billy_The_Kidney_Bean
                 int index = info.Characters.IndexOf(digits[i]);
                 if (digits[i] != ' ' && index >= 0)
                 {
-                    Random r = new Random();
-                    r.Next(-speed, speed);
                     if (bobble)
                     {
                         // Adding i shifts each character's phase by one radian, so the line
@@ -231,8 +229,6 @@ namespace Billy_The_Kidney_Bean
                 int index = info.Characters.IndexOf(digits[i]);
                 if (digits[i] != ' ' && index >= 0)
                 {
-                    Random r = new Random();
-                    r.Next(-speed, speed);
                     if (bobble)
                     {
                         float offset = (float)Math.Sin(timeclock * speed + i) * amplitude;
@@ -280,14 +276,12 @@ namespace Billy_The_Kidney_Bean
         /// </summary>
         public static void DrawSFScaled(SpriteBatch spriteBatch, SpriteFont font, int x, int y, string digits, Color color, int spacing, float xScale, float yScale, int speed, int amplitude, bool flash, bool bobble, int justify)
         {
-            SpriteFont thisfont = font;
-
             float charWidth = 0;
             Vector2 scaleVector = new Vector2(xScale, yScale);
             float totalWidth = 0;
             for (int i = 0; i < digits.Length; ++i)
             {
-                charWidth = thisfont.MeasureString(digits[i].ToString()).X*xScale;
+                charWidth = font.MeasureString(digits[i].ToString()).X*xScale;
                 totalWidth += charWidth;
             }
            
@@ -297,12 +291,9 @@ namespace Billy_The_Kidney_Bean
             {
                 // Measured before the space check, so spaces advance by their own width in the
                 // font.
-                charWidth = thisfont.MeasureString(digits[i].ToString()).X*xScale;
+                charWidth = font.MeasureString(digits[i].ToString()).X*xScale;
                 if (digits[i] != ' ')
                 {
-                    int index = thisfont.Characters.IndexOf(digits[i]);
-                    Random r = new Random();
-                    r.Next(-speed, speed);
                     if (bobble)
                     {
                         float offset = (float)Math.Sin(timeclock * speed + i) * amplitude;
@@ -313,7 +304,7 @@ namespace Billy_The_Kidney_Bean
                         drawColor = new Color(color.R,color.G,color.B,(byte) (((pulseFactor / 2.0f) * 150) + 105));
 
                     Vector2 v = new Vector2(xPos, yPos);   
-                    spriteBatch.DrawString(thisfont, digits[i].ToString(), v, drawColor, 0,
+                    spriteBatch.DrawString(font, digits[i].ToString(), v, drawColor, 0,
                         Vector2.Zero, scaleVector, SpriteEffects.None, 0);
                         
                 }
@@ -347,8 +338,6 @@ namespace Billy_The_Kidney_Bean
         /// </summary>
         public static void DrawSFWrapped(SpriteBatch spriteBatch, SpriteFont font, int boxwidth, int x, int y, string text, Color color, int spacing, float xScale, float yScale, int speed, int amplitude, bool flash, bool bobble)
         {
-            SpriteFont thisfont = font;
-
             int lineHeight = y;
             string[] words = text.Split(' ');
             string currentLine = "";
@@ -360,10 +349,10 @@ namespace Billy_The_Kidney_Bean
                     switch (word)
                     {
                         case "$n":
-                            DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                            DrawSFScaled(spriteBatch, font, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
                             // Lines step by the scaled height of a space. "$n $n" leaves a blank
                             // line, because an empty line draws nothing but still advances.
-                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
+                            lineHeight = lineHeight + (int)(font.MeasureString(" ").Y * yScale);
                             currentLine = "";
                             break;
                         default:
@@ -377,7 +366,7 @@ namespace Billy_The_Kidney_Bean
                         // A word joins an empty line, or one whose scaled width plus spacing then
                         // stays strictly below boxwidth. A word wider than the box is never split;
                         // it starts its own line and overhangs.
-                        if (currentLine == "" || (thisfont.MeasureString(currentLine + " " + word).X)*xScale + spacing < boxwidth)
+                        if (currentLine == "" || (font.MeasureString(currentLine + " " + word).X)*xScale + spacing < boxwidth)
                         {
                             if (currentLine == "")
                             {
@@ -390,8 +379,8 @@ namespace Billy_The_Kidney_Bean
                         }
                         else
                         {
-                            DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
-                            lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
+                            DrawSFScaled(spriteBatch, font, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                            lineHeight = lineHeight + (int)(font.MeasureString(" ").Y * yScale);
                             currentLine = word;
                         }
                     }
@@ -401,8 +390,8 @@ namespace Billy_The_Kidney_Bean
             // drawn here.
             if (currentLine != "")
             {
-                DrawSFScaled(spriteBatch, thisfont, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
-                lineHeight = lineHeight + (int)(thisfont.MeasureString(" ").Y * yScale);
+                DrawSFScaled(spriteBatch, font, x, lineHeight, currentLine, color, spacing, xScale, yScale, speed, amplitude, flash, bobble,0);
+                lineHeight = lineHeight + (int)(font.MeasureString(" ").Y * yScale);
             }
         }
 
@@ -429,8 +418,6 @@ namespace Billy_The_Kidney_Bean
                 int index = info.Characters.IndexOf(digits[i]);
                 if (digits[i] != ' ' && index >= 0)
                 {
-                    Random r = new Random();
-                    r.Next(-speed, speed);
                     if (bobble)
                     {
                         float offset = (float)Math.Sin(timeclock * speed + i) * amplitude;
