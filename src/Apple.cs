@@ -88,7 +88,7 @@ namespace Billy_The_Kidney_Bean
             get
             {
                 //nb: the radius of the apples
-                    return new Circle(Position, 10.666667f);
+                    return new Circle(Position, Tile.Width / 3.0f);
             }
         }
 

@@ -176,8 +176,8 @@ namespace Billy_The_Kidney_Bean
             // posX is the leading edge of the hit box (half its width in the facing direction,
             // which acts as a ±1 sign). Tiles are 32 px. For X=100, width 44, facing +1: posX=122,
             // tileX=2, and the wall test looks at tile 3.
-            int tileX = (int)Math.Floor(posX / 32f) - (int)direction;
-            int tileY = (int)Math.Floor(Position.Y / 32f);
+            int tileX = (int)Math.Floor(posX / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
 
             // During the wait the flyer does not move. The clamp to zero makes the turn happen
             // exactly once.

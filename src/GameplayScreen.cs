@@ -311,7 +311,7 @@ namespace Billy_The_Kidney_Bean
             if (highScore < testscore)
             {
                 highScore = testscore;
-                StorageContainer storageContainer = OpenContainer(device, "BillyTheKidneyBean");
+                StorageContainer storageContainer = OpenContainer(device, WorldRules.containerName);
                 SaveGameData dataToSave;
                 dataToSave.Score = highScore;
 
@@ -405,9 +405,9 @@ namespace Billy_The_Kidney_Bean
             WorldRules.gameSettings.musicVolume = WorldRules.musicVolume;
 
             // Get the path of the save game.
-            string filename = "BTKBOptions.sav";
+            string filename = WorldRules.optionsFilename;
 
-            StorageContainer storageContainer = OpenContainer(device, "BillyTheKidneyBean");
+            StorageContainer storageContainer = OpenContainer(device, WorldRules.containerName);
 
             Stream stream = storageContainer.OpenFile(filename, FileMode.Create);
             XmlSerializer serializer = new XmlSerializer(typeof(WorldRules.GameSettingsData));
@@ -621,10 +621,10 @@ namespace Billy_The_Kidney_Bean
             // Each cue fires on the one frame whose time remaining crosses its mark, so it still
             // fires when frames skip time and fires only once.
             if (level.TimeRemaining < WarningTime && previousTimeRemaining >= WarningTime)
-                level.TriggerBalloonMessage(7);
+                level.TriggerBalloonMessage((int)Level.BalloonMessage.GetMoving);
 
             if (level.TimeRemaining < TimeSpan.FromSeconds(5) && previousTimeRemaining >= TimeSpan.FromSeconds(5))
-                level.TriggerBalloonMessage(1);
+                level.TriggerBalloonMessage((int)Level.BalloonMessage.Danger);
 
             // Countdown announcements while the self destruct is set
             if (level.SelfDestructSet)

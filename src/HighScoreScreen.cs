@@ -511,10 +511,10 @@ namespace Billy_The_Kidney_Bean
         static void SaveHighScores(StorageDevice device)
         {
             // Open a storage container.
-            StorageContainer container = OpenContainer(device, "BillyTheKidneyBean");
+            StorageContainer container = OpenContainer(device, WorldRules.containerName);
 
             // Add the high scores filename to the file path.
-            string filePath = "BTKBHighscores.sav";
+            string filePath = WorldRules.hiscoreFilename;
 
             // Open the file, creating it if necessary.
 
@@ -539,10 +539,10 @@ namespace Billy_The_Kidney_Bean
         static void LoadHighScores(StorageDevice device)
         {
             // Open a storage container.
-            StorageContainer container = OpenContainer(device, "BillyTheKidneyBean");
+            StorageContainer container = OpenContainer(device, WorldRules.containerName);
 
             // Add the high scores filename to the file path.
-            string filePath = "BTKBHighscores.sav";
+            string filePath = WorldRules.hiscoreFilename;
 
             // With no saved file, slots 0 to 7 are filled with sample entries in descending score
             // order, which the insert loop relies on. This assumes Count is at least 8.
@@ -611,10 +611,10 @@ namespace Billy_The_Kidney_Bean
         static void LoadGameSettings(StorageDevice device)
         {
             // Open a storage container.
-            StorageContainer container = OpenContainer(device, "BillyTheKidneyBean");
+            StorageContainer container = OpenContainer(device, WorldRules.containerName);
 
             // Add the options filename to the file path.
-            string filePath = "BTKBOptions.sav";
+            string filePath = WorldRules.optionsFilename;
 
             // When no options file exists, the current WorldRules settings are left as they are.
             if (!container.FileExists(filePath))

@@ -46,7 +46,7 @@ namespace Billy_The_Kidney_Bean
         /// Values 0 to 9 select particleSprite entries in TriggerBalloonMessage. Callers pass the
         /// value cast to int, and ints outside the range do nothing.
         /// </summary>
-        private enum BalloonMessage
+        public enum BalloonMessage
         {
             TimeExtended,
             Danger,

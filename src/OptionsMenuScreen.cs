@@ -209,8 +209,8 @@ namespace Billy_The_Kidney_Bean
         {
             // The container and file names must match SaveGameSettings for the settings to
             // round-trip.
-            StorageContainer container = OpenContainer(device, "BillyTheKidneyBean");
-            string filename = "BTKBOptions.sav";
+            StorageContainer container = OpenContainer(device, WorldRules.containerName);
+            string filename = WorldRules.optionsFilename;
 
             // If no settings file exists yet, the container is released and WorldRules is left
             // unchanged.
@@ -261,8 +261,8 @@ namespace Billy_The_Kidney_Bean
             WorldRules.gameSettings.musicVolume = WorldRules.musicVolume;
             WorldRules.gameSettings.sfxVolume = WorldRules.sfxVolume;
 
-            StorageContainer container = OpenContainer(device, "BillyTheKidneyBean");
-            string filename = "BTKBOptions.sav";
+            StorageContainer container = OpenContainer(device, WorldRules.containerName);
+            string filename = WorldRules.optionsFilename;
 
             // open the file
             Stream stream = container.OpenFile(filename, FileMode.Create);

@@ -56,7 +56,7 @@ namespace Billy_The_Kidney_Bean
         public Circle BoundingCircle
         {
             // Radius is 32/3, about 10.67 pixels, centred on the bounced position.
-            get { return new Circle(Position, 32.0f / 3.0f); }
+            get { return new Circle(Position, Tile.Width / 3.0f); }
         }
         #region Repeat Yes|No
         public ParticleFX(Level level, string fileName, Vector2 position, bool isAlive, bool isRepeating)

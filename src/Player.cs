@@ -468,15 +468,15 @@ namespace Billy_The_Kidney_Bean
                     bullet.alive = true;
                     if (flip == SpriteEffects.FlipHorizontally)
                     {
-                        float x = (float)Math.Cos(arm.rotation - 1.5707964f);
-                        float y = (float)Math.Sin(arm.rotation - 1.5707964f);
+                        float x = (float)Math.Cos(arm.rotation - MathHelper.PiOver2);
+                        float y = (float)Math.Sin(arm.rotation - MathHelper.PiOver2);
                         bullet.position = new Vector2(arm.position.X + 40 * x, arm.position.Y + 40 * y);
-                        bullet.velocity = new Vector2((float)Math.Cos(arm.rotation - 1.5707964f), (float)Math.Sin(arm.rotation - 1.5707964f)) * 15;
+                        bullet.velocity = new Vector2((float)Math.Cos(arm.rotation - MathHelper.PiOver2), (float)Math.Sin(arm.rotation - MathHelper.PiOver2)) * 15;
                     }
                     else
                     {
-                        float x = (float)Math.Cos(arm.rotation + 1.5707964f);
-                        float y = (float)Math.Sin(arm.rotation + 1.5707964f);
+                        float x = (float)Math.Cos(arm.rotation + MathHelper.PiOver2);
+                        float y = (float)Math.Sin(arm.rotation + MathHelper.PiOver2);
                         bullet.position = new Vector2(arm.position.X - 40 * x, arm.position.Y - 40 * y);
                         bullet.velocity = new Vector2(-x,-y) * 15;
                     }
@@ -595,7 +595,7 @@ namespace Billy_The_Kidney_Bean
                 }
                 if (arm.rotation == 0 && Math.Abs(gamePadState.ThumbSticks.Right.Length()) < 0.5f)
                 {
-                    arm.rotation = -1.5707964f;
+                    arm.rotation = -MathHelper.PiOver2;
                 }
             }
             else
@@ -606,7 +606,7 @@ namespace Billy_The_Kidney_Bean
                 }
                 if (arm.rotation == 0 && Math.Abs(gamePadState.ThumbSticks.Right.Length()) < 0.5f)
                 {
-                    arm.rotation = 1.5707964f;
+                    arm.rotation = MathHelper.PiOver2;
                 }
             }
 
@@ -706,7 +706,7 @@ namespace Billy_The_Kidney_Bean
         private bool IsAlignedToLadder()
         {
             // How far off is player from the center of the ladder?
-            int alignment = (int)position.X % 32 - 16;
+            int alignment = (int)position.X % Tile.Width - Tile.Center;
 
             // Close enough to the ladder to snap into place?
             if ((Math.Abs(alignment) <= LadderAlignment
@@ -947,11 +947,11 @@ namespace Billy_The_Kidney_Bean
                         if (KeyColor == door.doorColor)
                         {
                             door.IsOpening = true;
-                            level.TriggerBalloonMessage(6);
+                            level.TriggerBalloonMessage((int)Level.BalloonMessage.DoorOpen);
                         }
                         else
                         {
-                            level.TriggerBalloonMessage(9);
+                            level.TriggerBalloonMessage((int)Level.BalloonMessage.DoorLocked);
                         }
                     }
                     bounds = HandleCollision(bounds, TileCollision.Impassable, door.BoundingRectangle);
@@ -1313,16 +1313,16 @@ namespace Billy_The_Kidney_Bean
             // gives 60 px.
             if (flip == SpriteEffects.FlipHorizontally)
             {
-                float x = (float)Math.Cos(arm.rotation - 1.5707964f);
-                float y = (float)Math.Sin(arm.rotation - 1.5707964f);
-                rotationOffsetValue = arm.rotation - 1.5707964f;
+                float x = (float)Math.Cos(arm.rotation - MathHelper.PiOver2);
+                float y = (float)Math.Sin(arm.rotation - MathHelper.PiOver2);
+                rotationOffsetValue = arm.rotation - MathHelper.PiOver2;
                 LaserOriginOffset = new Vector2(arm.position.X + 40 * x, arm.position.Y + 40 * y);
             }
             else
             {
-                float x = (float)Math.Cos(arm.rotation + 1.5707964f);
-                float y = (float)Math.Sin(arm.rotation + 1.5707964f);
-                rotationOffsetValue = arm.rotation - 1.5707964f;
+                float x = (float)Math.Cos(arm.rotation + MathHelper.PiOver2);
+                float y = (float)Math.Sin(arm.rotation + MathHelper.PiOver2);
+                rotationOffsetValue = arm.rotation - MathHelper.PiOver2;
                 LaserOriginOffset = new Vector2(arm.position.X - 40 * x, arm.position.Y - 40 * y);
             }
 
@@ -1406,7 +1406,7 @@ namespace Billy_The_Kidney_Bean
         public void TimeExtend(int HowLong)
         {
             level.TimeRemaining += TimeSpan.FromSeconds(HowLong);
-            level.TriggerBalloonMessage(0);
+            level.TriggerBalloonMessage((int)Level.BalloonMessage.TimeExtended);
         }
 
         /// <summary>
