@@ -254,8 +254,8 @@ namespace Billy_The_Kidney_Bean
             }
 
             //flyerKilled
-            Matrix bulletPosition = Matrix.CreateTranslation(-(level.cameraPosition), -(level.cameraPositionYAxis), 0);
-            sparkleRenderer.RenderEffect(flyerKilledEffect, ref bulletPosition);
+            Matrix cameraTransform = Matrix.CreateTranslation(-(level.cameraPosition), -(level.cameraPositionYAxis), 0);
+            sparkleRenderer.RenderEffect(flyerKilledEffect, ref cameraTransform);
 
         }
 

@@ -793,7 +793,7 @@ namespace Billy_The_Kidney_Bean
             // The text disappears once more than 5 seconds have passed since the reference, and
             // the controls image after more than 4.
             float opacity = 0.90f;
-            float opacity2 = 0.7f;
+            float controlsOpacity = 0.7f;
             if ((storedtotalSeconds - (int)level.TimeRemaining.TotalSeconds) > 5)
                 opacity = 0;
             // Movement stays locked until at least 2 whole seconds have gone by since
@@ -804,7 +804,7 @@ namespace Billy_The_Kidney_Bean
                 level.Player.MovementEnabled = false;
 
             if ((storedtotalSeconds - (int)level.TimeRemaining.TotalSeconds) > 4)
-                opacity2 = 0;
+                controlsOpacity = 0;
 
             // The controls picture is shown only on the first three levels and never after the
             // final level.
@@ -815,7 +815,7 @@ namespace Billy_The_Kidney_Bean
 
                 spriteBatch.Draw(controlsTexture,
                     controlsLocation,
-                    Color.White * opacity2);
+                    Color.White * controlsOpacity);
 
                 Font.DrawSFScaled(ScreenManager.SpriteBatch, ScreenManager.BBFont,
                     (int)controlsLocation.X + controlsTexture.Width / 2,

@@ -320,8 +320,8 @@ namespace Billy_The_Kidney_Bean
                 {
                     
                     Vector2 namePosition = new Vector2(400, 225 + i * 45);
-                    Vector2 levelPosition = new Vector2(800, 225 + i * 45);
-                    Vector2 scorePosition = new Vector2(900, 225 + i * 45);
+                    Vector2 scorePosition = new Vector2(800, 225 + i * 45);
+                    Vector2 levelPosition = new Vector2(900, 225 + i * 45);
                     Vector2 difficultyPosition = new Vector2(1000, 225 + i * 45);
 
                     Color iconColor = WorldRules.BoardColors[8];
@@ -351,13 +351,13 @@ namespace Billy_The_Kidney_Bean
 
                         Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)namePosition.X + xOffset, (int)namePosition.Y + yOffset, "Player", new Color(iconColor.R, iconColor.G, iconColor.B, TransitionAlpha), 0, 2.6f, 1.4f, 1, 1, isMe, true, 1);
 
-                        levelPosition = new Vector2(800, 225 + i * 45);
+                        scorePosition = new Vector2(800, 225 + i * 45);
 
-                        Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)levelPosition.X + xOffset, (int)levelPosition.Y + yOffset, "Score", new Color(iconColor.R, iconColor.G, iconColor.B, TransitionAlpha), 0, 1.8f, 1.4f, 1, 1, isMe, true, 2);
+                        Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)scorePosition.X + xOffset, (int)scorePosition.Y + yOffset, "Score", new Color(iconColor.R, iconColor.G, iconColor.B, TransitionAlpha), 0, 1.8f, 1.4f, 1, 1, isMe, true, 2);
 
-                        scorePosition = new Vector2(900, 225 + i * 45);
+                        levelPosition = new Vector2(900, 225 + i * 45);
 
-                        Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)scorePosition.X + xOffset, (int)scorePosition.Y + yOffset, "Lvl", new Color(iconColor.R, iconColor.G, iconColor.B, TransitionAlpha), 0, 1.2f, 1.4f, 1, 1, isMe, true, 1);
+                        Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)levelPosition.X + xOffset, (int)levelPosition.Y + yOffset, "Lvl", new Color(iconColor.R, iconColor.G, iconColor.B, TransitionAlpha), 0, 1.2f, 1.4f, 1, 1, isMe, true, 1);
 
                         difficultyPosition = new Vector2(1000, 225 + i * 45);
 
@@ -400,14 +400,14 @@ namespace Billy_The_Kidney_Bean
                     Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)namePosition.X + xOffset, (int)namePosition.Y + yOffset, WorldRules.highScores.PlayerName[i], 
                         new Color(scoreColor.R, scoreColor.G, scoreColor.B, TransitionAlpha), 0, textScale, 1.2f, 1, 1, isMe, true, 1);
 
-                    levelPosition = new Vector2(800, 225 + (i + 1) * 45);
+                    scorePosition = new Vector2(800, 225 + (i + 1) * 45);
 
-                    Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)levelPosition.X + xOffset, (int)levelPosition.Y + yOffset, WorldRules.highScores.Score[i].ToString(), 
+                    Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)scorePosition.X + xOffset, (int)scorePosition.Y + yOffset, WorldRules.highScores.Score[i].ToString(), 
                         new Color(scoreColor.R, scoreColor.G, scoreColor.B, TransitionAlpha), 0, 1.2f, 1.2f, 1, 1, isMe, true, 2);
 
-                    scorePosition = new Vector2(900, 225 + (i + 1) * 45);
+                    levelPosition = new Vector2(900, 225 + (i + 1) * 45);
 
-                    Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)scorePosition.X + xOffset, (int)scorePosition.Y + yOffset, WorldRules.highScores.LevelsCompleted[i].ToString(), 
+                    Font.DrawSFScaled(ScreenManager.SpriteBatch, BBLrgFont, (int)levelPosition.X + xOffset, (int)levelPosition.Y + yOffset, WorldRules.highScores.LevelsCompleted[i].ToString(), 
                         new Color(scoreColor.R, scoreColor.G, scoreColor.B, TransitionAlpha), 0, 1, 1.2f, 1, 1, isMe, true, 1);
 
                     difficultyPosition = new Vector2(1000, 225 + (i + 1) * 45);

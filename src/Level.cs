@@ -446,12 +446,12 @@ namespace Billy_The_Kidney_Bean
                                 if (property.RawValue == "A")
                                 {
                                     tileType = 'S';
-                                    tiles[x, y] = LoadBulletTile(x, y, "SpaceshipA");
+                                    tiles[x, y] = LoadFlyerTile(x, y, "SpaceshipA");
                                 }
                                 if (property.RawValue == "R")
                                 {
                                     tileType = 'R';
-                                    tiles[x, y] = LoadBulletTile(x, y, "RocketA");
+                                    tiles[x, y] = LoadFlyerTile(x, y, "RocketA");
                                 }
 
                             }
@@ -784,7 +784,7 @@ namespace Billy_The_Kidney_Bean
             return new Tile(null, TileCollision.Passable);
         }
 
-        private Tile LoadBulletTile(int x, int y, string spriteSet)
+        private Tile LoadFlyerTile(int x, int y, string spriteSet)
         {
             Vector2 position = GetBounds(x, y).GetBottomCenter();
 
@@ -1313,11 +1313,11 @@ namespace Billy_The_Kidney_Bean
                         // survives.
                         if (Player.IsPoweredUp)
                         {
-                            OnBulletKilled(flyer, Player);
+                            OnFlyerKilled(flyer, Player);
                         }
                         else if (Player.IsPoisoned == false)
                         {
-                            OnBulletKilled(flyer, Player);
+                            OnFlyerKilled(flyer, Player);
                             OnPlayerKilled(null);
                         }
                     }
@@ -1329,10 +1329,10 @@ namespace Billy_The_Kidney_Bean
         /// <summary>
         /// Called when a flyer is destroyed.
         /// </summary>        
-        private void OnBulletKilled(Flyer bullet, Player killedBy)
+        private void OnFlyerKilled(Flyer flyer, Player killedBy)
         {
 
-            bullet.OnKilled(killedBy);
+            flyer.OnKilled(killedBy);
         }
         private void OnAppleFalling(Apple apple)
         {
@@ -1447,9 +1447,9 @@ namespace Billy_The_Kidney_Bean
 
             // The camera offset is truncated to whole pixels, matching the int rectangle given to
             // map.Draw, so tiles and sprites shift together.
-            var level = Matrix.CreateTranslation(-(int)cameraPosition, -(int)cameraPositionYAxis, 0.0f);
+            var cameraTransform = Matrix.CreateTranslation(-(int)cameraPosition, -(int)cameraPositionYAxis, 0.0f);
 
-            spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, level);
+            spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, cameraTransform);
 
             // The first map pass draws only the Behind and BehindDressing layers under the
             // entities. Pickups and Collision hold level data and are never shown.
@@ -1477,18 +1477,18 @@ namespace Billy_The_Kidney_Bean
 
             // Effects are rendered between the two sprite batches with the same camera matrix.
             // They sit in world space above gems and doors but below the player and enemies.
-            levelFXRenderer.RenderEffect(levelFXEffect,ref level);
-            levelFXRenderer.RenderEffect(levelFieldEffect, ref level);
-            levelFXRenderer.RenderEffect(levelSmokeEffect, ref level);
+            levelFXRenderer.RenderEffect(levelFXEffect,ref cameraTransform);
+            levelFXRenderer.RenderEffect(levelFieldEffect, ref cameraTransform);
+            levelFXRenderer.RenderEffect(levelSmokeEffect, ref cameraTransform);
             
             for (int i = 0; i < 10; i++)
             {
-                levelFXRenderer.RenderEffect(digitFXEffect[i],ref level);
+                levelFXRenderer.RenderEffect(digitFXEffect[i],ref cameraTransform);
             }
 
             
 
-            spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, level);
+            spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, cameraTransform);
 
             Player.Draw(gameTime, spriteBatch);
 

@@ -178,9 +178,9 @@ namespace Billy_The_Kidney_Bean
 
                 spriteBatch.Begin();
 
-                Color tempStr = Color.Orange; 
+                Color textColor = Color.Orange; 
                 // The text's alpha follows the transition while the RGB stays orange.
-                tempStr.A = TransitionAlpha;
+                textColor.A = TransitionAlpha;
 
                 Font.DrawSFScaled(
                     ScreenManager.SpriteBatch,
@@ -188,7 +188,7 @@ namespace Billy_The_Kidney_Bean
                     (int)textBlockPosition.X,
                     (int)textBlockPosition.Y,
                     "Loading...",
-                    tempStr,
+                    textColor,
                     (int)FontStyle.Letterset, 1.5f, 1.5f, 1, 10, true, true, 1);
 
                 spriteBatch.End();

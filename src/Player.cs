@@ -675,7 +675,7 @@ namespace Billy_The_Kidney_Bean
                     isClimbing = true;
                     isJumping = false;
                     isOnGround = false;
-                    // While climbing, line 665 replaces vertical velocity rather than adding to
+                    // While climbing, ApplyPhysics replaces vertical velocity rather than adding to
                     // it. At a 1/60 s step, 1.5 × 14000 / 60 = 350 px/s.
                     movement.Y = -1.5f;
                 }
