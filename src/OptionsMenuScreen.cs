@@ -702,7 +702,7 @@ namespace Billy_The_Kidney_Bean
             WorldRules.startingLevel = startingLevel;
             WorldRules.highestLevelCompleted = highestLevelCompleted;
             // Volumes come from the display steps, not from musicVolume, so 7 steps save 1.4f.
-            WorldRules.musicVolume = displayMusicVolume / 5f; ;
+            WorldRules.musicVolume = displayMusicVolume / 5f;
             WorldRules.sfxVolume = displaySFXVolume / 5f;
 
             // Values are saved only when a storage device is connected; otherwise they last only
